@@ -102,6 +102,7 @@ namespace Fern
             if (dropdownListId == 0)
             {
                 string group = _distanceGroups[selectedItemId];
+                selections[0] = group;
                 SelectedGroup = group;
                 // The distance dropdown now refers to the shared static list for the group, and
                 // its selection resets to that list's first item.
