@@ -15,7 +15,6 @@ namespace Grasshopper.Kernel
     /// <summary>A component's input or output; an output holds the value its last solution set.</summary>
     public class GH_Param
     {
-        public string Name { get; set; }
         public string NickName { get; set; }
         public GH_String VolatileData { get; set; }
     }
@@ -28,7 +27,7 @@ namespace Grasshopper.Kernel
 
         public int AddTextParameter(string name, string nickname, string description, GH_ParamAccess access)
         {
-            parameters.Add(new GH_Param { Name = name, NickName = nickname });
+            parameters.Add(new GH_Param { NickName = nickname });
             return parameters.Count - 1;
         }
     }
@@ -69,18 +68,12 @@ namespace Grasshopper.Kernel
         protected GH_Component(string name, string nickname, string description, string category, string subCategory)
         {
             Name = name;
-            NickName = nickname;
-            Category = category;
-            SubCategory = subCategory;
             Params = new GH_ComponentParamServer(this);
             RegisterInputParams(new GH_InputParamManager(Params.Input));
             RegisterOutputParams(new GH_OutputParamManager(Params.Output));
         }
 
         public string Name { get; }
-        public string NickName { get; }
-        public string Category { get; }
-        public string SubCategory { get; }
         public GH_ComponentParamServer Params { get; }
         public abstract Guid ComponentGuid { get; }
         protected virtual Bitmap Icon => null;
