@@ -113,7 +113,7 @@ namespace Grasshopper.GUI.Canvas
         {
             base.OnMouseDown(e);
             var ev = new GH_CanvasMouseEvent(e.Location, e.Button);
-            foreach (var obj in document.Objects.ToArray())
+            foreach (var obj in document.Objects)
                 if (obj.Attributes.RespondToMouseDown(this, ev) != GH_ObjectResponse.Ignore) break;
         }
     }

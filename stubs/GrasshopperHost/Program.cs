@@ -17,7 +17,6 @@ static class Program
         var document = new GH_Document();
         var component = new GH_FernDistance();
         component.CreateAttributes();
-        document.AddObject(component, false);
         if (File.Exists(path))
         {
             var archive = new GH_Archive();
@@ -25,7 +24,7 @@ static class Program
             component.Read(archive.GetRootNode);
         }
         component.Attributes.Pivot = new PointF(40, 30);
-        document.NewSolution(false);
+        document.AddObject(component, true);
 
         var form = new Form { Text = "Fern - " + path, ClientSize = new Size(320, 320) };
         form.Controls.Add(new GH_Canvas { Document = document, Dock = DockStyle.Fill, BackColor = Color.LightGray });
